@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly List<(int frame, Action action)> pending = new List<(int, Action)>();
         static int frame;
 
-        public static float time => frame * Step;
+        internal static float time => frame * Step;
 
         class Routine
         {
@@ -56,7 +56,7 @@ namespace UnityEngine
                 }
                 foreach (var routine in routines.ToList())
                 {
-                    if (!routine.owner.gameObject.activeInHierarchy)
+                    if (routine.owner.destroyed || !routine.owner.gameObject.activeInHierarchy)
                     {
                         routines.Remove(routine);
                     }
