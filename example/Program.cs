@@ -9,11 +9,11 @@ while ((line = Console.ReadLine()) != null)
 {
     Console.WriteLine("> " + line);
     var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-    var target = words.Length > 1 ? MapScene.Find(words[1]) : null;
     switch (words.Length > 0 ? words[0] : "")
     {
         case "open":
         case "hide":
+            var target = MapScene.Find(words[1]);
             if (target)
             {
                 target.SetActive(words[0] == "open");

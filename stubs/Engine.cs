@@ -77,9 +77,9 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var o in objects.ToList())
+            foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects())
             {
-                Object.Destroy(o);
+                Object.Destroy(root);
             }
             starting.Clear();
             routines.Clear();
@@ -99,7 +99,7 @@ namespace UnityEngine
 
         internal static void LoadScene(int buildIndex)
         {
-            foreach (var root in objects.Where(o => o.transform.parent == null && !o.kept).ToList())
+            foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects().Where(o => !o.kept))
             {
                 Object.Destroy(root);
             }

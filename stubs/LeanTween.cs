@@ -65,19 +65,18 @@ public static class LeanTween
     {
         foreach (var tween in tweens.ToList())
         {
-            tween.elapsed += deltaTime;
-            bool done = !tween.target || tween.elapsed + 1e-4f >= tween.time;
-            if (tween.target)
+            if (!tween.target)
             {
-                tween.apply(done ? 1 : tween.elapsed / tween.time);
+                tweens.Remove(tween);
+                continue;
             }
+            tween.elapsed += deltaTime;
+            bool done = tween.elapsed + 1e-4f >= tween.time;
+            tween.apply(done ? 1 : tween.elapsed / tween.time);
             if (done)
             {
                 tweens.Remove(tween);
-                if (tween.target)
-                {
-                    tween.onComplete?.Invoke();
-                }
+                tween.onComplete?.Invoke();
             }
         }
     }
