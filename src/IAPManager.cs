@@ -48,7 +48,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
 		arrayPriceText[2].text  = GameSetting.localPriceArray [5];
 		arrayPriceText[3].text  = GameSetting.localPriceArray [6];
 		arrayPriceText[4].text  = GameSetting.localPriceArray [7];
-		arrayPriceText[5].text  = GameSetting.localPriceArray [7];
+		arrayPriceText[5].text  = GameSetting.localPriceArray [8];
 
 	}
 	void OnEnable()
@@ -316,6 +316,11 @@ public class IAPManager : MonoBehaviour, IStoreListener
 		{
 			Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
 			addCoinGem ("com.cook.cookinggamesjune.megachefpack");
+		}
+		else if (String.Equals(args.purchasedProduct.definition.id, "com.cook.cookinggamesjune.beginnerpack", StringComparison.Ordinal))
+		{
+			Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
+			addCoinGem ("btnBuyStarterPack");
 		}
 		else {
 			Debug.Log ("Error no product !");
