@@ -13,7 +13,7 @@ public class Immortal : MonoBehaviour
     public static Immortal instance = null;
     void OnEnable()
     {
-        _audioMixed.SetFloat(sound, 0.0f);
+        _audioMixed.SetFloat(sound, unmute);
         instance = this;
         DontDestroyOnLoad(this.gameObject);
     }
