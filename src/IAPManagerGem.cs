@@ -15,8 +15,8 @@ public class IAPManagerGem : MonoBehaviour, IStoreListener
     private static string kProductNameAppleSubscription = "com.cook.cookinggamesjune";
     private static string kProductNameGooglePlaySubscription = "com.cook.cookinggamesjune";
 
-    public UnityEngine.UI.Text[] arrayCurrencyText;
-    public UnityEngine.UI.Text[] arrayPriceText;
+    public Text[] arrayCurrencyText;
+    public Text[] arrayPriceText;
     private string[] arrayCurrency;
     void Awake()
     {
@@ -81,7 +81,7 @@ public class IAPManagerGem : MonoBehaviour, IStoreListener
     public void buyIAPs(string name)
     {
         SoundManager.instance.SoundButtonClick();
-        switch (UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.gameObject.name)
+        switch (UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name)
         {
 
             case "5Gems":
