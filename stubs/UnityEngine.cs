@@ -285,11 +285,9 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public float volume = 1;
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
-            isPlaying = true;
             Console.WriteLine("Sound plays: " + gameObject.name);
         }
     }
